@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Diagnostics;
+
+namespace PlusWorkfowOptimaService
+{
+    /// <summary>
+    /// Static logger; nothing is written until InitSystemLogger has run.
+    /// </summary>
+    class SystemLogger
+    {
+        public static String LogType = "eventLog";
+        private static Boolean isInit = false;
+        public static String LogFilePath = @"c:\Temp\";
+        public static StreamWriter file = null;
+
+        public static EventLog eventLog1;
+        static IniFile ini;
+
+        /// <summary>
+        /// Runs once; config.ini in the application folder supplies the log type and overrides
+        /// Program settings.
+        /// </summary>
+        public static void InitSystemLogger()
+        {
+            if (!isInit)
+            {
+                string appfile = AppDomain.CurrentDomain.BaseDirectory;
+                String logFile = appfile + "PlusWorkfowOptimaService1.log";
+                // Default when the key read fails; any value other than eventLog or fileLog
+                // silences all logging.
+                String logType = "fileLog";
+                String iniFilePath = appfile + "config.ini";
+                ini = new IniFile(iniFilePath);
+                try
+                {
+                    logType = ini.IniSafeReadValue("zasoby", "logType");
+                }
+                catch { }
+                LogType = logType;
+                isInit = true;
+                // The log file is always opened for appending, even when eventLog is chosen.
+                file = new StreamWriter(logFile, true);
+                // Written before AutoFlush is set, so this line may stay buffered until the next
+                // write.
+                logInfo("Start");
+                file.AutoFlush = true;
+                logInfo("app_dir:" + appfile);
+                logDebug("logType:" + logType);
+                logDebug("iniFilePath:" + iniFilePath);
+
+                try
+                {
+                    String adres = ini.IniSafeReadValue("zasoby", "serviceURI");
+                    Program.serviceURI = adres;
+                    logDebug("adres:" + adres);
+                }
+                catch { }
+
+                try
+                {
+                    String ml = ini.IniSafeReadValue("zasoby", "licensedModules");
+                    Program.licensedModules = ml;
+                    logDebug("licensedModules:" + ml);
+                }
+                catch { }
+
+                // A missing OptimaPath key keeps the default from Program.
+                try
+                {
+                    String ml = ini.IniSafeReadValue("zasoby", "OptimaPath");
+                    Program.OptimaPath = ml;
+                    logDebug("optimaPath:" + ml);
+                }
+                catch { }
+            }
+        }
+
+        public static void logInfo(string message)
+        {
+            if (isInit)
+            {
+                // logInfo, logDebug and logError differ only in the event entry type; the file
+                // output carries no level.
+                if (LogType.CompareTo("eventLog") == 0) 
+                {
+                    log(message, EventLogEntryType.Information);
+                }
+                if (LogType.CompareTo("fileLog") == 0)
+                {
+                    log(file, message);
+                }
+            }
+        }
+        public static void logDebug(string message)
+        {
+            if (isInit)
+            {
+                if (LogType.CompareTo("eventLog") == 0) 
+                {
+                    log(message, EventLogEntryType.Information);
+                }
+                if (LogType.CompareTo("fileLog") == 0)
+                {
+                    log(file, message);
+                }
+            }
+        }
+        public static void logError(string message)
+        {
+            if (isInit)
+            {
+                if (LogType.CompareTo("eventLog") == 0) 
+                {
+                    log(message, EventLogEntryType.Error);
+                }
+                if (LogType.CompareTo("fileLog") == 0)
+                {
+                    log(file, message);
+                }
+            }
+        }
+        private static void log(string message, EventLogEntryType type)
+        {
+            try
+            {
+                // eventLog1 is never assigned here, so event logging depends on other code setting
+                // it.
+                eventLog1.WriteEntry(message, type);
+            }
+            catch
+            {
+                // A failed write clears the whole event log and retries once; a second failure
+                // propagates to the caller.
+                eventLog1.Clear();
+                eventLog1.WriteEntry(message, type);
+            }
+        }
+
+        public static void log(StreamWriter file, string msg)
+        {
+            // "tt" adds AM/PM after a 24-hour time.
+            file.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss tt") + " " + msg);
+        }
+
+        /// <summary>
+        /// Only closes the file in fileLog mode; the writer opened in eventLog mode stays open.
+        /// </summary>
+        public static void clearLogger() 
+        {
+            if (LogType.CompareTo("fileLog") == 0) 
+            {
+                file.Close();
+            }
+        }
+    }
+}
