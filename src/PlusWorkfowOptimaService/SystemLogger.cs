@@ -26,11 +26,11 @@ namespace PlusWorkfowOptimaService
             if (!isInit)
             {
                 string appfile = AppDomain.CurrentDomain.BaseDirectory;
-                String logFile = appfile + "PlusWorkfowOptimaService1.log";
+                String logFile = Path.Combine(appfile, "PlusWorkfowOptimaService1.log");
                 // Default when the key read fails; any value other than eventLog or fileLog
                 // silences all logging.
                 String logType = "fileLog";
-                String iniFilePath = appfile + "config.ini";
+                String iniFilePath = Path.Combine(appfile, "config.ini");
                 ini = new IniFile(iniFilePath);
                 try
                 {
@@ -38,6 +38,7 @@ namespace PlusWorkfowOptimaService
                 }
                 catch { }
                 LogType = logType;
+                eventLog1 = new EventLog("Application", ".", "PlusWorkflowOptimaService");
                 isInit = true;
                 // The log file is always opened for appending, even when eventLog is chosen.
                 file = new StreamWriter(logFile, true);
@@ -124,8 +125,7 @@ namespace PlusWorkfowOptimaService
         {
             try
             {
-                // eventLog1 is never assigned here, so event logging depends on other code setting
-                // it.
+                // eventLog1 is created in InitSystemLogger with the installer's service name as source.
                 eventLog1.WriteEntry(message, type);
             }
             catch
