@@ -44,6 +44,7 @@ namespace PlusWorkfowOptimaService
                 SystemLogger.logInfo("LogutFromOptima");
                 if (logowanie != null) {
                     logowanie.Wyloguj();
+                    logowanie = null;
                     SystemLogger.logInfo("Logout OK");
                 } else {
                     SystemLogger.logInfo("Previous Logout.");

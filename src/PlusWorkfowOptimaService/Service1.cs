@@ -73,6 +73,7 @@ namespace PlusWorkfowOptimaService
                 SystemLogger.logInfo("Error:" + ex.Message);
                 SystemLogger.logInfo("Error:" + ex.InnerException);
                 SystemLogger.logInfo("Error:" + ex.StackTrace);
+                Stop();
             }
         }
 

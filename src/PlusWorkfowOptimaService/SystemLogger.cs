@@ -130,10 +130,8 @@ namespace PlusWorkfowOptimaService
             }
             catch
             {
-                // A failed write clears the whole event log and retries once; a second failure
-                // propagates to the caller.
-                eventLog1.Clear();
-                eventLog1.WriteEntry(message, type);
+                // A failed write goes to the log file, which is open in every mode.
+                log(file, message);
             }
         }
 
@@ -144,14 +142,11 @@ namespace PlusWorkfowOptimaService
         }
 
         /// <summary>
-        /// Only closes the file in fileLog mode; the writer opened in eventLog mode stays open.
+        /// Closes the log file, which is open in every mode.
         /// </summary>
         public static void clearLogger() 
         {
-            if (LogType.CompareTo("fileLog") == 0) 
-            {
-                file.Close();
-            }
+            file.Close();
         }
     }
 }

@@ -195,5 +195,7 @@ namespace ADODB
             RecordCount = rows.Count;
             Fields = rows.Select(b => new Field { Value = b.Column(column) ?? (m.Groups[1].Success ? m.Groups[2].Value : null) }).Take(1).ToArray();
         }
+
+        public void Close() { Fields = null; }
     }
 }

@@ -17,6 +17,12 @@ namespace PlusWorkfowOptimaService.Tests
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + EventLogDir);
         }
 
+        static string LogFile()
+        {
+            using (var log = new StreamReader(new FileStream(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PlusWorkfowOptimaService1.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return log.ReadToEnd();
+        }
+
         static string Soap(string operation, string body)
         {
             using (var client = new WebClient())
@@ -37,25 +43,37 @@ namespace PlusWorkfowOptimaService.Tests
             Assert.Contains("<LoginToOptimaResult>OK<", Soap("LoginToOptima", "<username>ADMIN</username><password>demo</password><company>DEMO</company>"));
             Assert.Contains("<LoginToOptimaResult>ERROR:", Soap("LoginToOptima", "<username>ADMIN</username><password>zle</password><company>DEMO</company>"));
             Assert.Contains("<LogoutFromOptimaResult>OK<", Soap("LogoutFromOptima", ""));
-            using (var log = new StreamReader(new FileStream(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PlusWorkfowOptimaService1.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                Assert.Contains("Create service on uri:" + Program.serviceURI, log.ReadToEnd());
+            Assert.Contains("Create service on uri:" + Program.serviceURI, LogFile());
         }
 
         [Fact]
         public void EventLog_Type_Writes_Entries_To_The_Event_Log()
         {
             SystemLogger.InitSystemLogger();
-            string message = "test " + Guid.NewGuid();
+            string message = "test " + Guid.NewGuid(), lost = "lost " + Guid.NewGuid();
+            string application = Path.Combine(EventLogDir, "Application");
             SystemLogger.LogType = "eventLog";
             try
             {
                 SystemLogger.logError(message);
+                // A folder where the next entry's file goes makes the next write fail.
+                string blocked = Path.Combine(application, Directory.GetFiles(application, "*.log").Max(f => int.Parse(Path.GetFileNameWithoutExtension(f))) + 1 + ".log");
+                Directory.CreateDirectory(blocked);
+                try
+                {
+                    SystemLogger.logError(lost);
+                }
+                finally
+                {
+                    Directory.Delete(blocked);
+                }
             }
             finally
             {
                 SystemLogger.LogType = "fileLog";
             }
-            Assert.Contains(Directory.GetFiles(Path.Combine(EventLogDir, "Application")), f => File.ReadAllText(f).Contains(message));
+            Assert.Contains(Directory.GetFiles(application), f => File.ReadAllText(f).Contains(message));
+            Assert.Contains(lost, LogFile());
         }
     }
 }

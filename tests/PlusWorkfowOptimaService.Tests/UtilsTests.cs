@@ -17,6 +17,7 @@ namespace PlusWorkfowOptimaService.Tests
 
             Assert.Equal(2, GetValue.GetTowarID(sesja, "SERWIS"));
             Assert.Equal(0, GetValue.GetTowarID(sesja, ""));
+            Assert.Equal(0, GetValue.GetTowarID(sesja, "NIEMA"));
             Assert.Equal("demo", GetValue.GetSingleValue(sesja, "Select Ope_Haslo From cdn.Operatorzy Where Ope_Kod = 'ADMIN'", true));
         }
 

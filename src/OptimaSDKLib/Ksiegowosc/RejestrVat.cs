@@ -240,15 +240,16 @@ namespace OptimaSDKLib.Ksiegowosc
                 sBankNo = ServiceUtils.GetFirstDigits(invoice.nrRachunkuBankowego);
             }
             SystemLogger.logInfo("Szukam banku....");
+            IBank bank = null;
             try
             {
-                IBank bank = (IBank)Banki["BNa_Akronim='" + Quote(sAkronim) + "'"];
+                bank = (IBank)Banki["BNa_Akronim='" + Quote(sAkronim) + "'"];
                 SystemLogger.logInfo("Znalazlem bank:");
                 SystemLogger.logInfo("bank.NazwaPelna:" + bank.NazwaPelna);
                 podmiot.DodajRachunek(bank, invoice.nrRachunkuBankowego.Replace(" ", string.Empty), bIban ? 1 : 0, 0, sAkronim);
                 SystemLogger.logInfo("Dodałem rachunek.");
             }
-            catch (Exception ex)
+            catch (Exception ex) when (bank == null)
             {
                 SystemLogger.logInfo("WARN:" + ex.Message);
                 SystemLogger.logInfo("Nie znalazlem banku. Dodaje nowy");
@@ -256,7 +257,7 @@ namespace OptimaSDKLib.Ksiegowosc
                 SystemLogger.logInfo("sBankNo:" + sBankNo);
                 SystemLogger.logInfo("nazwaBanku:" + nazwaBanku);
                 
-                IBank bank = (IBank)Banki.AddNew(null);
+                bank = (IBank)Banki.AddNew(null);
                 bank.Akronim = sAkronim;
                 bank.Zagraniczny = ServiceUtils.ValidatePolishBank(invoice.nrRachunkuBankowego) ? 0 : 1;
                 SystemLogger.logInfo("Zagraniczny:" + bank.Zagraniczny);

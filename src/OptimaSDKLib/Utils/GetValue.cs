@@ -13,7 +13,7 @@ namespace OptimaSDKLib.Utils
 
         public static int GetInt(IAdoSession sesja, string query, bool configCnn)
         {
-            object o = GetSingleValue(sesja, query, configCnn).ToString();
+            object o = GetSingleValue(sesja, query, configCnn)?.ToString();
             return System.Convert.ToInt32(o);
         }
 
@@ -23,8 +23,15 @@ namespace OptimaSDKLib.Utils
 
             Recordset r = new Recordset();
             r.Open(query, cnn, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockReadOnly, 1);
-            if (r.RecordCount <= 0) return (null);
-            return r.Fields[0].Value;
+            try
+            {
+                if (r.RecordCount <= 0) return (null);
+                return r.Fields[0].Value;
+            }
+            finally
+            {
+                r.Close();
+            }
         }
 
     }

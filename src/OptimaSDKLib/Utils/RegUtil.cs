@@ -38,6 +38,11 @@ namespace OptimaSDKLib.Utils
             {
                 return (REG_ERR_SECURITY);
             }
+            finally
+            {
+                for (int i = reg_dirs.Length; i > 0; i--)
+                    key[i]?.Close();
+            }
             return (0);
         }
         public object ReadFromRegistry(RegutilKeys Key, string RegPath, string KeyName, object DefaultValue)
@@ -54,6 +59,8 @@ namespace OptimaSDKLib.Utils
                 if (i == reg_dirs.Length - 1)
                     result = key[i + 1].GetValue(KeyName, DefaultValue);
             }
+            for (int i = reg_dirs.Length; i > 0; i--)
+                key[i]?.Close();
             if (result == null)
                 result = DefaultValue;
             return (result);
@@ -78,6 +85,8 @@ namespace OptimaSDKLib.Utils
                         result.Add(key[i + 1].GetValue(val_names[j]));
                 }
             }
+            for (int i = reg_dirs.Length; i > 0; i--)
+                key[i]?.Close();
 
             return (result);
         }
