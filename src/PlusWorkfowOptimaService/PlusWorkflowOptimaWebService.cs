@@ -26,9 +26,9 @@ namespace PlusWorkfowOptimaService
             {
                 LogoutFromOptima();
                 SystemLogger.logError("Message:" + ex.Message);
-                SystemLogger.logError(("Stack:" + ex.StackTrace));
+                SystemLogger.logError("Stack:" + ex.StackTrace);
                 SystemLogger.logInfo("Message:" + ex.Message);
-                SystemLogger.logInfo(("Stack:" + ex.StackTrace));
+                SystemLogger.logInfo("Stack:" + ex.StackTrace);
                 sMsg = "ERROR:" + ex.Message;
             }
             SystemLogger.logInfo("LoginToOptima:" + sMsg);
@@ -54,9 +54,9 @@ namespace PlusWorkfowOptimaService
             catch (Exception ex)
             {
                 SystemLogger.logError("Message:" + ex.Message);
-                SystemLogger.logError(("Stack:" + ex.StackTrace));
+                SystemLogger.logError("Stack:" + ex.StackTrace);
                 SystemLogger.logInfo("Message:" + ex.Message);
-                SystemLogger.logInfo(("Stack:" + ex.StackTrace));
+                SystemLogger.logInfo("Stack:" + ex.StackTrace);
                 sMsg = "ERROR:" + ex.Message;
             }
             SystemLogger.logInfo("LogutFromOptima:" + sMsg);
@@ -79,13 +79,12 @@ namespace PlusWorkfowOptimaService
             {
                 sMsg = "ERROR:" + ex.Message;
                 SystemLogger.logError("Message:" + ex.Message);
-                SystemLogger.logError(("Stack:" + ex.StackTrace));
+                SystemLogger.logError("Stack:" + ex.StackTrace);
             }
             finally
             {
                 if (logowanie != null) {
                     logowanie.Wyloguj();
-                    logowanie = null;
                     logowanie = null;
                 };
             }
@@ -107,14 +106,13 @@ namespace PlusWorkfowOptimaService
             {
                 sMsg = "ERROR:" + ex.Message;
                 SystemLogger.logError("Message:" + ex.Message);
-                SystemLogger.logError(("Stack:" + ex.StackTrace));
+                SystemLogger.logError("Stack:" + ex.StackTrace);
             }
             finally
             {
                 if (logowanie != null)
                 {
                     logowanie.Wyloguj();
-                    logowanie = null;
                     logowanie = null;
                 };
             }
@@ -137,14 +135,13 @@ namespace PlusWorkfowOptimaService
             {
                 sMsg = "ERROR:" + ex.Message;
                 SystemLogger.logError("Message:" + ex.Message);
-                SystemLogger.logError(("Stack:" + ex.StackTrace));
+                SystemLogger.logError("Stack:" + ex.StackTrace);
             }
             finally
             {
                 if (logowanie != null)
                 {
                     logowanie.Wyloguj();
-                    logowanie = null;
                     logowanie = null;
                 };
             }
