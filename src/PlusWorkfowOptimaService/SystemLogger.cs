@@ -25,12 +25,12 @@ namespace PlusWorkfowOptimaService
         {
             if (!isInit)
             {
-                string appfile = AppDomain.CurrentDomain.BaseDirectory;
-                String logFile = Path.Combine(appfile, "PlusWorkfowOptimaService1.log");
+                string appDir = AppDomain.CurrentDomain.BaseDirectory;
+                String logFile = Path.Combine(appDir, "PlusWorkfowOptimaService1.log");
                 // Default when the key read fails; any value other than eventLog or fileLog
                 // silences all logging.
                 String logType = "fileLog";
-                String iniFilePath = Path.Combine(appfile, "config.ini");
+                String iniFilePath = Path.Combine(appDir, "config.ini");
                 ini = new IniFile(iniFilePath);
                 try
                 {
@@ -46,7 +46,7 @@ namespace PlusWorkfowOptimaService
                 // write.
                 logInfo("Start");
                 file.AutoFlush = true;
-                logInfo("app_dir:" + appfile);
+                logInfo("app_dir:" + appDir);
                 logDebug("logType:" + logType);
                 logDebug("iniFilePath:" + iniFilePath);
 
@@ -69,9 +69,9 @@ namespace PlusWorkfowOptimaService
                 // A missing OptimaPath key keeps the default from Program.
                 try
                 {
-                    String ml = ini.IniSafeReadValue("zasoby", "OptimaPath");
-                    Program.OptimaPath = ml;
-                    logDebug("optimaPath:" + ml);
+                    String optimaPath = ini.IniSafeReadValue("zasoby", "OptimaPath");
+                    Program.OptimaPath = optimaPath;
+                    logDebug("optimaPath:" + optimaPath);
                 }
                 catch { }
             }
