@@ -32,15 +32,15 @@ namespace PlusWorkfowOptimaService
 					}
 					// IBAN mod-97 check: the first four characters move to the end, then letters
 					// map to 10..35 (A=10, Z=35).
-					String s1 = bankAccount.Substring(4, bankAccount.Length - 4) + bankAccount.Substring(0, 4);
-					Int32 Minus = 'A' - 10;
+					String rearranged = bankAccount.Substring(4, bankAccount.Length - 4) + bankAccount.Substring(0, 4);
+					Int32 letterOffset = 'A' - 10;
 					StringBuilder sb = new StringBuilder();
-					foreach (Char c in s1)
+					foreach (Char c in rearranged)
 					{
 						int i;
 						if (Char.IsLetter(c))
 						{
-							i = c - Minus;
+							i = c - letterOffset;
 						}
 						else
 						{
@@ -48,18 +48,18 @@ namespace PlusWorkfowOptimaService
 						}
 						sb.Append(i);
 					}
-					String s2 = sb.ToString();
-					int a = Int32.Parse(s2.Substring(0, 1));
+					String digits = sb.ToString();
+					int remainder = Int32.Parse(digits.Substring(0, 1));
 					// Remainder is taken digit by digit so the long number never overflows; e.g.
 					// 12 gives (1*10+2)%97 = 12. A valid IBAN leaves 1.
-					for (int i = 1; i < s2.Length; i++)
+					for (int i = 1; i < digits.Length; i++)
 					{
-						int b = Int32.Parse(s2.Substring(i, 1));
-						a *= 10;
-						a += b;
-						a %= 97;
+						int digit = Int32.Parse(digits.Substring(i, 1));
+						remainder *= 10;
+						remainder += digit;
+						remainder %= 97;
 					}
-					return a == 1;
+					return remainder == 1;
 				}
 				else
 				{
