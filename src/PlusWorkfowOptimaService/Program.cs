@@ -45,18 +45,13 @@ namespace PlusWorkfowOptimaService
             ServiceBase.Run(servicesToRun);
         }
 
-        /// <summary>
-        /// T needs a public parameterless constructor; the instance only supplies the runtime type
-        /// for the serializer.
-        /// </summary>
         public static T Deserialize<T>(string json)
         {
-            T obj = Activator.CreateInstance<T>();
             // Encoding.Unicode gives UTF-16 bytes, which DataContractJsonSerializer detects on
             // read.
             using (MemoryStream ms = new MemoryStream(Encoding.Unicode.GetBytes(json)))
             {
-                System.Runtime.Serialization.Json.DataContractJsonSerializer ser = new System.Runtime.Serialization.Json.DataContractJsonSerializer(obj.GetType());
+                System.Runtime.Serialization.Json.DataContractJsonSerializer ser = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T));
                 return (T)ser.ReadObject(ms);
             }
         }
@@ -68,11 +63,9 @@ namespace PlusWorkfowOptimaService
         static Assembly domain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             SystemLogger.logInfo("Program domain_AssemblyResolve.");
-            String assemblyPath = args.Name.Substring(0, args.Name.IndexOf(','));
-            Assembly resolvedAssembly;
-            AssemblyName requestedAssembly = new AssemblyName(assemblyPath);
-            resolvedAssembly = Assembly.Load(requestedAssembly);
-            return resolvedAssembly;
+            String assemblyName = args.Name.Substring(0, args.Name.IndexOf(','));
+            AssemblyName requestedAssembly = new AssemblyName(assemblyName);
+            return Assembly.Load(requestedAssembly);
         }
 
     }
